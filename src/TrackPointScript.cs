@@ -1,0 +1,10 @@
+using UnityEngine;
+using TMPro;
+
+namespace TilesHop
+{
+    public class TrackPointScript : MonoBehaviour
+    {
+        public TextMeshProUGUI Text;
+    }
+}
