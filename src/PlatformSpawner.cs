@@ -143,9 +143,10 @@ namespace TilesHop
 
         private void AddCircle(int beat)
         {
-            // A circle sits midway between its neighbors, so both tiles must already be placed;
-            // otherwise nothing is spawned.
-            if (!platforms.ContainsKey(beat - 1) || !platforms.ContainsKey(beat + 1))
+            // A circle sits midway between its neighbors; inside a longer span the next neighbor is
+            // not placed yet, so the circle lines up with the previous one. Without the previous
+            // neighbor nothing is spawned.
+            if (!platforms.ContainsKey(beat - 1))
             {
                 return;
             }
@@ -154,7 +155,7 @@ namespace TilesHop
             platforms.Add(beat, circle);
 
             var pos1 = platforms[beat - 1];
-            var pos2 = platforms[beat + 1];
+            var pos2 = platforms.ContainsKey(beat + 1) ? platforms[beat + 1] : pos1;
 
             float x = (pos1.position.x + pos2.position.x) / 2f;
             // Height of the jump arc at its midpoint, so the ball passes through the circle.

@@ -131,9 +131,9 @@ namespace TilesHop
             circlesOneShoot.clip = trackData.CirclesOneShoot;
             circlesOneShoot.clip.LoadAudioData();
             circlesOneShoot.volume = settings.VolumeBell;
-            // Seconds per beat; example: 120 BPM gives 0.5. BPM must be a float or this divides as
-            // integers.
-            absoluteSPB = 1 / trackData.BPM * 60;
+            // Seconds per beat; example: 120 BPM gives 0.5. The float literal keeps the int BPM from
+            // dividing as integers.
+            absoluteSPB = 1f / trackData.BPM * 60;
             BeatCounter = 0;
             TrackLength = mainTheme.clip.length;
             // Drops four beats at the end so looping cuts on a whole beat; example: 100 s at 0.5
