@@ -143,6 +143,7 @@ public class JobTests : GameTest
         float speed = sound.Speed;
         PlayUntil(31);
         Assert.Equal(1, sound.LoopCounter);
+        Assert.Equal(28, InstanceBox.Get<DataGameSession>().PerfectBeatCount);
         Assert.Equal(1.1f, Find("Audio_MainTheme").GetComponent<AudioSource>().pitch, 3);
         Assert.Equal(speed * 1.1f, sound.Speed, 3);
         Assert.True(sound.IsPlaying);
