@@ -30,6 +30,7 @@ public abstract class GameTest : IDisposable
         Engine.Unload();
         Console.SetOut(console);
         Directory.Delete(Folder, true);
+        Assert.DoesNotContain("Exception", Output.ToString());
     }
 
     protected static void Run(params string[] lines)
