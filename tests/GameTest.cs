@@ -14,7 +14,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly StringWriter Output = new StringWriter();
-    protected readonly string Folder = Path.Combine(Path.GetTempPath(), "tileshop-" + Guid.NewGuid());
+    protected readonly string Folder = Path.Combine(Path.GetTempPath(), "beathop-" + Guid.NewGuid());
     private readonly TextWriter console = Console.Out;
 
     protected GameTest()

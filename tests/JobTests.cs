@@ -131,6 +131,7 @@ public class JobTests : GameTest
         Assert.True(session.IsStarCollected);
         Assert.Equal("4", Text("TextBallsCounter"));
         Assert.NotNull(Find("ActiveStar"));
+        Assert.NotNull(Find("HeroPickUpFX"));
         Assert.Contains("loaded", Output.ToString());
     }
 
