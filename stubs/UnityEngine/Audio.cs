@@ -84,12 +84,17 @@ namespace UnityEngine
         /// clip's samples from the play position on.</summary>
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
         {
+            if (clip == null)
+            {
+                Array.Clear(samples);
+                return;
+            }
             int n = samples.Length * 2;
-            int start = clip == null ? 0 : (int)(time * clip.frequency);
+            int start = (int)(time * clip.frequency);
             for (int k = 0; k < samples.Length; k++)
             {
                 double re = 0, im = 0;
-                for (int i = 0; clip != null && i < n; i++)
+                for (int i = 0; i < n; i++)
                 {
                     double angle = 2 * Math.PI * k * i / n;
                     float value = clip.Sample(start + i, channel);
@@ -112,7 +117,7 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         private readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
-        private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        private readonly Dictionary<string, float> parameters;
 
         /// <summary>A mixer with the named groups and the exposed parameters at their values.</summary>
         public AudioMixer(string[] groupNames, Dictionary<string, float> exposed)
