@@ -72,6 +72,9 @@ namespace TilesHop
             // clean
             foreach (var item in menuItems)
             {
+                // Hidden at once, as Destroy waits for the frame's end and Find below must not
+                // reach the old bottom row's buttons.
+                item.SetActive(false);
                 Destroy(item);
             }
             menuItems.Clear();

@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go) Engine.DestroyObject(go);
+            if (obj is GameObject go) Engine.DestroyLater(go);
         }
     }
 
