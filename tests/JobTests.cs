@@ -71,6 +71,8 @@ public class JobTests : GameTest
         Assert.True(Saves.GetSave(3).IsAdsOpened);
         Assert.Null(Find("ButtonWatchAds"));
         Assert.Equal(3, Engine.SceneObjects.Count(go => go.activeInHierarchy && go.name == "ButtonPlay"));
+        Run("click ButtonGDPR");
+        Assert.Null(Find("Menu"));
     }
 
     [Fact]
