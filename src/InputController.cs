@@ -20,6 +20,7 @@ namespace TilesHop
         private int cameraHalfWidth;
         private float densityScale;
         private bool isFirstTap;
+        private Sequence shake;
 
         private void Awake()
         {
@@ -96,11 +97,13 @@ namespace TilesHop
 
         private void ShakeInputLine()
         {
+            // A shake still running is finished first, so the line is back home before it is read.
+            shake?.Kill(true);
             var prevPos = InputLine.transform.position.x;
             var animTime = 0.75f;
             // Moves 20 left, 40 across to the right, then back over 0.75 s total, so the line ends
             // where it started.
-            DOTween.Sequence()
+            shake = DOTween.Sequence()
                 .Append(InputLine.transform.DOMoveX(prevPos - 20, animTime / 2).SetEase(Ease.Linear))
                 .Append(InputLine.transform.DOMoveX(prevPos + 20, animTime).SetEase(Ease.Linear))
                 .Append(InputLine.transform.DOMoveX(prevPos, animTime / 2).SetEase(Ease.Linear))

@@ -38,6 +38,12 @@ namespace DG.Tweening
             onComplete?.Invoke();
             return true;
         }
+
+        /// <summary>Stops the tween; with complete, it first jumps to its end.</summary>
+        public void Kill(bool complete = false)
+        {
+            if (DOTween.active.Remove(this) && complete) while (!Advance(float.MaxValue)) { }
+        }
     }
 
     public class Sequence : Tween

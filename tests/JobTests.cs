@@ -95,6 +95,7 @@ public class JobTests : GameTest
         var hero = Find("Hero").transform;
         Assert.InRange(hero.position.z, 36, 40);
         Assert.Equal(6, hero.position.z - Find("Main Camera").transform.position.z, 1);
+        Assert.Equal(0, Find("InputLine").transform.position.x, 3);
         Assert.InRange(Engine.SceneObjects.Count(go => go.activeInHierarchy && go.name == "Tile(Clone)"), 8, 11);
         Assert.Contains(Engine.SceneObjects, go => go.name == "TrackPoint" && go.GetComponent<TMPro.TextMeshProUGUI>().text == "25%");
         Run("drag 0");
