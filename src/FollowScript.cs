@@ -13,7 +13,7 @@ namespace TilesHop
         {
             // The offset is captured once at Start; the follower then copies only the target's
             // movement along FollowDirection.
-            dif = transform.position - FollowObject.position;
+            dif = transform.position - Vector3.Project(FollowObject.position, FollowDirection);
         }
 
         private void Update()
