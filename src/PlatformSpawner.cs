@@ -138,7 +138,7 @@ namespace TilesHop
             }
 
             // One is subtracted because one of the specials becomes the star, not a ball.
-            InstanceBox.Get<DataGameSession>().SpecialBallCount = specials.Count - 1;
+            InstanceBox.Get<DataGameSession>().SpecialBallCount = Mathf.Max(0, specials.Count - 1);
         }
 
         private void AddCircle(int beat)
@@ -167,9 +167,9 @@ namespace TilesHop
 
         private void AddTile(int beat)
         {
-            // Five evenly spaced lanes across the full width, e.g. 3.1 / 5 = 0.62 apart, running
-            // from -1.55 to 0.93; the right edge is never used.
-            platformStep = (amplitude * 2) / 5;
+            // Five evenly spaced lanes across the full width, e.g. 3.1 / 4 = 0.775 apart, running
+            // from -1.55 to 1.55.
+            platformStep = (amplitude * 2) / 4;
 
             float posX = -amplitude + Random.Range(0, 5) * platformStep;
 
