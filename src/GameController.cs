@@ -102,8 +102,8 @@ namespace TilesHop
             {
                 return;
             }
-            var deltaX = soundEngine.Speed * Time.deltaTime;
-            heroTransform.Translate(0, 0, deltaX);
+            var deltaZ = soundEngine.Speed * Time.deltaTime;
+            heroTransform.Translate(0, 0, deltaZ);
         }
 
         /// <summary>
@@ -178,11 +178,9 @@ namespace TilesHop
             var isPerfect = false;
             var haveTile = false;
             TileScript tileScript = null;
-            var rayPosList = new List<Transform>();
             foreach (var hit in hits)
             {
                 var tileData = hit.transform.GetComponent<DataTile>();
-                rayPosList.Add(hit.transform);
                 if (tileData != null)
                 {
                     haveTile = true;
