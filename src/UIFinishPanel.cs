@@ -40,7 +40,7 @@ namespace TilesHop
         {
             // Percent of beats completed, cut down to a whole number. A player must reach exactly
             // 100 for the bonus. BeatCount of 0 gives an undefined float that casts to an int.
-            int value = (int)(((float)session.CompleteBeatCount / (float)session.BeatCount) * 100);
+            int value = (int)((float)session.CompleteBeatCount / session.BeatCount * 100);
 
             if (ShowPercentStat(LevelStat, value))
             {
@@ -49,7 +49,7 @@ namespace TilesHop
                     // The bonus is added straight to the score, and a signal is sent so
                     // UIController shows the new total.
                     session.Score += settings.StarScore;
-                    ProcessingSignals.Default.Send(new SignalAddScore() {});
+                    ProcessingSignals.Default.Send(new SignalAddScore());
                     LevelStat.TextScore.text = "+" + settings.StarScore;
                     LevelStat.StarActive.SetActive(true);
 
@@ -66,14 +66,14 @@ namespace TilesHop
         {
             // Same rule as level completion, based on perfect beats: only 100% earns the star
             // bonus.
-            int value = (int)(((float)session.PerfectBeatCount / (float)session.BeatCount) * 100);
+            int value = (int)((float)session.PerfectBeatCount / session.BeatCount * 100);
 
             if (ShowPercentStat(PerfectLine, value))
             {
                 this.StartTimer(AppearTime / 2f, () =>
                 {
                     session.Score += settings.StarScore;
-                    ProcessingSignals.Default.Send(new SignalAddScore() { });
+                    ProcessingSignals.Default.Send(new SignalAddScore());
                     PerfectLine.TextScore.text = "+" + settings.StarScore;
                     PerfectLine.StarActive.SetActive(true);
 
@@ -90,16 +90,15 @@ namespace TilesHop
         {
             CollectedStar.TextScore.text = string.Empty;
             CollectedStar.Star.SetActive(true);
-            bool result = session.IsStarCollected;
 
             CollectedStar.gameObject.SetActive(true);
 
-            if (result)
+            if (session.IsStarCollected)
             {
                 this.StartTimer(AppearTime / 2f, () =>
                 {
                     session.Score += settings.StarScore;
-                    ProcessingSignals.Default.Send(new SignalAddScore() { });
+                    ProcessingSignals.Default.Send(new SignalAddScore());
                     CollectedStar.TextScore.text = "+" + settings.StarScore;
                     CollectedStar.StarActive.SetActive(true);
 
@@ -126,7 +125,7 @@ namespace TilesHop
                 {
                     // Each ball is worth BallScore, e.g. 3 balls × 1000 = 3000.
                     session.Score += settings.BallScore * session.CollectedBallCount;
-                    ProcessingSignals.Default.Send(new SignalAddScore() { });
+                    ProcessingSignals.Default.Send(new SignalAddScore());
                     FoundBalls.TextScore.text = "+ " + session.CollectedBallCount * settings.BallScore;
                 });
             }
