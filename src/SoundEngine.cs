@@ -210,14 +210,14 @@ namespace TilesHop
             {
                 return;
             }
-            var split = trackData.MainThemeMapString.Split(',');
-            foreach (var pair in split)
+            var pairs = trackData.MainThemeMapString.Split(',');
+            foreach (var pair in pairs)
             {
-                var second = pair.Split('-');
+                var parts = pair.Split('-');
                 MainThemeMap.Add(new TrackPoint
                 {
-                    BitNumber = int.Parse(second[0]),
-                    BitDuration = int.Parse(second[1])
+                    BitNumber = int.Parse(parts[0]),
+                    BitDuration = int.Parse(parts[1])
                 });
             }
         }
@@ -244,7 +244,7 @@ namespace TilesHop
         {
             // One event per Duration beats; example: SPB 0.5 and Duration 2 give a new count every
             // second.
-            var val = (int)(mainTheme.time / (absoluteSPB * Duration)) + 1;
+            var currentBeatCount = (int)(mainTheme.time / (absoluteSPB * Duration)) + 1;
             if (lastTrackTime > mainTheme.time) // for end track
             {
                 // After the time wraps back, the count restarts so the first beat of the new loop
@@ -252,9 +252,9 @@ namespace TilesHop
                 prevBeatCount = 0;
             }
             lastTrackTime = mainTheme.time;
-            if (val > prevBeatCount)
+            if (currentBeatCount > prevBeatCount)
             {
-                prevBeatCount = val;
+                prevBeatCount = currentBeatCount;
                 // BeatCounter never resets across loops, so it is the total number of events
                 // fired.
                 BeatCounter++;
@@ -280,7 +280,7 @@ namespace TilesHop
         private void PerfectLineByVolume()
         {
             var speed = IsPerfectLine ? settings.PerfectFadeInSpeed : settings.PerfectFadeOutSpeed;
-            var vol = perfectLine.volume + Time.deltaTime * (speed);
+            var vol = perfectLine.volume + Time.deltaTime * speed;
             perfectLine.volume = Mathf.Clamp(vol, 0f, settings.PerfectLineMaxVolume);
         }
 
