@@ -47,7 +47,7 @@ namespace TilesHop
         /// Built lazily on the first GetSave call. Items added to the list directly after that are
         /// not seen by the lookup.
         /// </summary>
-        private Dictionary<int, ItemSave> cash = null;
+        private Dictionary<int, ItemSave> cache = null;
 
         /// <summary>
         /// Returns the save for a track index, creating and appending an empty one when none
@@ -55,23 +55,23 @@ namespace TilesHop
         /// </summary>
         public ItemSave GetSave(int index)
         {
-            if (cash == null)
+            if (cache == null)
             {
-                cash = new Dictionary<int, ItemSave>(Items.Count);
+                cache = new Dictionary<int, ItemSave>(Items.Count);
                 foreach (var item in Items)
                 {
                     // Dictionary.Add throws if two saved items share an Index.
-                    cash.Add(item.Index, item);
+                    cache.Add(item.Index, item);
                 }
             }
 
-            if (cash.ContainsKey(index))
-                return cash[index];
+            if (cache.ContainsKey(index))
+                return cache[index];
 
             ItemSave save = new ItemSave() { Index = index };
 
             Items.Add(save);
-            cash.Add(index, save);
+            cache.Add(index, save);
 
             return save;
         }
