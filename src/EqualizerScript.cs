@@ -11,7 +11,7 @@ namespace TilesHop
         public float marginPercentage = 0.9f;
         public float BaseSize = 25;
 
-        [RangeAttribute(64, 8192)]
+        [Range(64, 8192)]
         [Space(15)]
         public int VisualizerSimples = 64;
 

@@ -16,7 +16,7 @@ namespace TilesHop
         public void OnPerfect()
         {
             if (FX_OnPerfectHit == null) return;
-            FX_OnPerfectHit.gameObject.SetActive(true);
+            FX_OnPerfectHit.SetActive(true);
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace TilesHop
         private void OnDisable()
         {
             if (FX_OnPerfectHit != null)
-                FX_OnPerfectHit.gameObject.SetActive(false);
+                FX_OnPerfectHit.SetActive(false);
         }
     }
 }
