@@ -154,10 +154,10 @@ namespace TilesHop
             var circle = beat == starBeat ? Instantiate(StarPrefab).transform : InstanceBox.Get<Pool>().Create<Transform>(CirclePrefab);
             platforms.Add(beat, circle);
 
-            var pos1 = platforms[beat - 1];
-            var pos2 = platforms.ContainsKey(beat + 1) ? platforms[beat + 1] : pos1;
+            var previous = platforms[beat - 1];
+            var next = platforms.ContainsKey(beat + 1) ? platforms[beat + 1] : previous;
 
-            float x = (pos1.position.x + pos2.position.x) / 2f;
+            float x = (previous.position.x + next.position.x) / 2f;
             // Height of the jump arc at its midpoint, so the ball passes through the circle.
             float y = InstanceBox.Get<GameSettings>().JumpCurve.Evaluate(0.5f);
 
@@ -188,9 +188,7 @@ namespace TilesHop
             platforms.Add(beat, platform);
 
             platform.parent = PlatformsParent;
-            Vector3 pos = new Vector3(posX, 0, GetZ(beat)) + PlatformShift;
-
-            platform.position = pos;
+            platform.position = new Vector3(posX, 0, GetZ(beat)) + PlatformShift;
 
             // Pooled tiles are reused, so the scale is reset to zero before each grow-in tween.
             platform.localScale = Vector3.zero;
@@ -230,11 +228,11 @@ namespace TilesHop
                 return;
             }
 
-            GameObject track = Instantiate(TrackPointPrefab);
-            track.transform.parent = TrackPointParent;
-            track.transform.position = track.transform.position.ChangeZ(GetZ(beat));
+            GameObject trackPoint = Instantiate(TrackPointPrefab);
+            trackPoint.transform.parent = TrackPointParent;
+            trackPoint.transform.position = trackPoint.transform.position.ChangeZ(GetZ(beat));
 
-            TrackPointScript script = track.GetComponent<TrackPointScript>();
+            TrackPointScript script = trackPoint.GetComponent<TrackPointScript>();
 
             script.Text.text = text;
         }
