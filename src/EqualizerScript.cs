@@ -90,8 +90,7 @@ namespace TilesHop
 
                 // The lerp factor is not scaled by frame time; values of 2 or more jump straight
                 // to the target.
-                float temp = Mathf.Lerp(itemScale.y, newScaleY, UpdateSentivity * 0.5f);
-                itemScale.y = Mathf.Clamp(temp, MinHeight, CurHeight);
+                itemScale.y = Mathf.Clamp(Mathf.Lerp(itemScale.y, newScaleY, UpdateSentivity * 0.5f), MinHeight, CurHeight);
 
                 visualizerObjects[i].localScale = itemScale;
             }
